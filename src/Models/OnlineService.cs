@@ -6,6 +6,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using System.Windows;
 using TicTacToe.Shared;
+using GameBoard = TicTacToe.Shared.GameBoard;
 
 namespace TicTacToeFrontEnd.Models
 {

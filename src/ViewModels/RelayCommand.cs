@@ -1,0 +1,22 @@
+using System.Windows.Input;
+
+namespace TicTacToeFrontEnd.ViewModels;
+
+/// <summary>
+/// A command that runs an action; it can always execute.
+/// </summary>
+public class RelayCommand : ICommand
+{
+    private readonly Action execute;
+
+    public RelayCommand(Action execute)
+    {
+        this.execute = execute;
+    }
+
+    public event EventHandler? CanExecuteChanged { add { } remove { } }
+
+    public bool CanExecute(object? parameter) => true;
+
+    public void Execute(object? parameter) => execute();
+}
