@@ -142,7 +142,7 @@ class AIService : IGameService
         try
         {
             hubConnection = new HubConnectionBuilder()
-                .WithUrl("https://game-server.example/aihub")
+                .WithUrl($"{ServerSettings.Url}/aihub")
                 .WithAutomaticReconnect()
                 .Build();
 

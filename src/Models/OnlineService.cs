@@ -130,7 +130,7 @@ namespace TicTacToeFrontEnd.Models
                 // Automatic reconnect keeps the handlers below, but JoinLobby is invoked only
                 // once, after the first start.
                 connection = new HubConnectionBuilder()
-                    .WithUrl($"https://game-server.example/lobbyhub")
+                    .WithUrl($"{ServerSettings.Url}/lobbyhub")
                     .WithAutomaticReconnect()
                     .Build();
 
