@@ -149,15 +149,17 @@ class AIService : IGameService
             hubConnection?.On<string>("ReceiveAIMove", async (gameInfo) =>
             {
                 GameInfo? game = JsonSerializer.Deserialize<GameInfo>(gameInfo);
-                // Replies for another lobby, such as those arriving after a reset, are dropped.
-                if (game == null || game.LobbyID != GameInfo!.LobbyID)
-                    return;
 
                 // The pause is taken before switching to the UI thread, so the window stays
                 // responsive while waiting.
                 await Task.Delay(2000); // Delay for AI move to differentiate between AI and Human moves
                 Application.Current.Dispatcher.Invoke(() =>
                 {
+                    // Replies for another lobby, such as those for a game reset during the pause,
+                    // are dropped.
+                    if (game == null || game.LobbyID != GameInfo!.LobbyID)
+                        return;
+
                     GameInfo = game;
                     OnPropertyChanged(nameof(CurrentTurnInfo));
                 });
@@ -173,14 +175,14 @@ class AIService : IGameService
                         return;
                     }
 
-                    // GameStarted is raised before GameInfo exists; listeners must not read
-                    // GameInfo on that notification.
-                    GameStarted = true;
-                    GameInfo = new GameInfo();
-
                     // Side is chosen only after a successful connection; when the computer gets
                     // Player1 it moves first.
                     AIType = Random.Shared.Next(0, 2) == 0 ? PlayerTypes.Player1 : PlayerTypes.Player2; // Randomly assign AI to Player 1 or Player 2
+
+                    // Side and GameInfo are set first so listeners reacting to GameStarted find a
+                    // ready board and turn text.
+                    GameInfo = new GameInfo();
+                    GameStarted = true;
 
                     // If AI is player 1, make the first move
                     CheckIfAITurn(OnError);
