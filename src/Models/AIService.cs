@@ -198,16 +198,15 @@ class AIService : IGameService
         }
     }
 
-    private void CheckIfAITurn(Action<string> OnError)
+    private async void CheckIfAITurn(Action<string> OnError)
     {
         if (GameInfo!.Turn == AIType)
         {
             try
             {
                 PlayerTypes humanPlayerType = AIType == PlayerTypes.Player1 ? PlayerTypes.Player2 : PlayerTypes.Player1;
-                // The send is not awaited, so send failures surface on the returned task and are
-                // not caught here; only synchronous throws reach the catch.
-                hubConnection?.SendAsync("GetAIMove", JsonSerializer.Serialize(GameInfo), (int)humanPlayerType);
+                // The send is awaited, so a failed send reaches the catch too.
+                await (hubConnection?.SendAsync("GetAIMove", JsonSerializer.Serialize(GameInfo), (int)humanPlayerType) ?? Task.CompletedTask);
             }
             catch
             {

@@ -197,13 +197,12 @@ namespace TicTacToeFrontEnd.Models
             }
         }
 
-        public void LeaveGame(Action<string>? OnError)
+        public async void LeaveGame(Action<string>? OnError)
         {
             try
             {
-                // The send task is not awaited, so this catch only sees synchronous throws; later
-                // send failures never reach OnError.
-                connection?.SendAsync("LeaveLobby");
+                // The send is awaited, so a failed send reaches OnError too.
+                await (connection?.SendAsync("LeaveLobby") ?? Task.CompletedTask);
             }
             catch (Exception e)
             {
@@ -215,11 +214,11 @@ namespace TicTacToeFrontEnd.Models
         }
 
 
-        public void ResetGame(Action<string>? OnError)
+        public async void ResetGame(Action<string>? OnError)
         {
             try
             {
-                connection?.SendAsync("ResetGame");
+                await (connection?.SendAsync("ResetGame") ?? Task.CompletedTask);
             }
             catch (Exception e)
             {
@@ -230,12 +229,12 @@ namespace TicTacToeFrontEnd.Models
             }
         }
 
-        public void MakeMove(int col, int row, Action<string>? OnError)
+        public async void MakeMove(int col, int row, Action<string>? OnError)
         {
             try
             {
                 // Column comes before row, matching the order of the hub's parameters.
-                connection?.SendAsync("MakeMove", col, row);
+                await (connection?.SendAsync("MakeMove", col, row) ?? Task.CompletedTask);
             }
             catch (Exception e)
             {
