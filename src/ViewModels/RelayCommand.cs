@@ -1,22 +1,11 @@
-using System.Windows.Input;
-
 namespace TicTacToeFrontEnd.ViewModels;
 
 /// <summary>
-/// A command that runs an action; it can always execute.
+/// A command that runs an action without a parameter; it can always execute.
 /// </summary>
-public class RelayCommand : ICommand
+public class RelayCommand : ParameterCommand
 {
-    private readonly Action execute;
-
-    public RelayCommand(Action execute)
+    public RelayCommand(Action execute) : base(_ => execute())
     {
-        this.execute = execute;
     }
-
-    public event EventHandler? CanExecuteChanged { add { } remove { } }
-
-    public bool CanExecute(object? parameter) => true;
-
-    public void Execute(object? parameter) => execute();
 }

@@ -6,20 +6,18 @@ namespace TicTacToe.Tests;
 
 public class BoardTests
 {
-    // Cells are indices into Moves (row by row); the first list goes to the expected winner, or Player1.
+    // Cells are indices into Moves, row by row.
     [Theory]
     [InlineData(PlayerTypes.Player1, new[] { 0, 1, 2 }, new[] { 3, 4 })]         // top row
-    [InlineData(PlayerTypes.Player2, new[] { 1, 4, 7 }, new[] { 0, 2, 3 })]      // middle column
+    [InlineData(PlayerTypes.Player2, new[] { 0, 2, 3 }, new[] { 1, 4, 7 })]      // middle column
     [InlineData(PlayerTypes.Player1, new[] { 2, 4, 6 }, new[] { 0, 1 })]         // anti-diagonal
     [InlineData(PlayerTypes.None, new[] { 0, 1, 5, 6, 8 }, new[] { 2, 3, 4, 7 })] // full board, no line
     [InlineData(PlayerTypes.None, new int[0], new int[0])]                        // empty board
-    public void CheckIfWon_FindsTheLineHolder(PlayerTypes expected, int[] firstCells, int[] secondCells)
+    public void CheckIfWon_FindsTheLineHolder(PlayerTypes expected, int[] player1Cells, int[] player2Cells)
     {
-        var winnerSide = expected == PlayerTypes.Player2 ? PlayerTypes.Player2 : PlayerTypes.Player1;
-        var otherSide = winnerSide == PlayerTypes.Player1 ? PlayerTypes.Player2 : PlayerTypes.Player1;
         var board = new Board();
-        foreach (var i in firstCells) board.Moves[i].Player = winnerSide;
-        foreach (var i in secondCells) board.Moves[i].Player = otherSide;
+        foreach (var i in player1Cells) board.Moves[i].Player = PlayerTypes.Player1;
+        foreach (var i in player2Cells) board.Moves[i].Player = PlayerTypes.Player2;
 
         Assert.Equal(expected, board.CheckIfWon());
     }
