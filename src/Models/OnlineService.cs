@@ -174,6 +174,9 @@ namespace TicTacToeFrontEnd.Models
 
                 connection.On("LobbyClosed", () =>
                 {
+                    // The lobby is gone for both players, so the connection is stopped rather than
+                    // left open to reconnect.
+                    _ = connection?.StopAsync();
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         LobbyClosed = true;
