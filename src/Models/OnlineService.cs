@@ -18,7 +18,7 @@ namespace TicTacToeFrontEnd.Models
     {
         HubConnection? connection;
         GameInfo? gameInfo;
-        PlayerTypes playerTypes;
+        PlayerTypes player;
         bool gameStarted;
         bool lobbyClosed;
         bool canReset;
@@ -82,11 +82,11 @@ namespace TicTacToeFrontEnd.Models
         {
             get
             {
-                return playerTypes;
+                return player;
             }
             set
             {
-                playerTypes = value;
+                player = value;
                 OnPropertyChanged();
             }
         }
